@@ -54,6 +54,11 @@ public abstract class Play
     protected static GameObject Spawn(GameObject prefab, float x, float z, float yaw = 0) =>
         Object.Instantiate(prefab, new Vector3(x, 0, z), Quaternion.Euler(0, yaw, 0));
 
+    protected static void ClearFruit()
+    {
+        foreach (GameObject fruit in Engine.Objects().Where(g => g.name == "Fruit(Clone)")) Object.Destroy(fruit);
+    }
+
     protected static Player Dog => Get<Player>("Player");
     protected static Enemy Boss => Get<Enemy>("Enemy");
     protected static GameObject EnemyDog => Boss.animalAgents[0];

@@ -37,9 +37,10 @@ namespace UnityEngine
             return child;
         }
 
-        // Clears everything, kept objects too, and loads the first scene.
+        // Clears everything, kept objects too, and loads the first scene; the same input plays the same.
         public static void Start(string sceneName)
         {
+            Random.generator = new System.Random(1);
             foreach (GameObject g in kept.ToList()) Kill(g);
             doomed.Clear();
             held.Clear();

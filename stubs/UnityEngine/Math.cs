@@ -198,7 +198,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random generator = new System.Random(1);
+        internal static System.Random generator = new System.Random(1);
         public static int Range(int minInclusive, int maxExclusive) => minInclusive >= maxExclusive ? minInclusive : generator.Next(minInclusive, maxExclusive);
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)generator.NextDouble() * (maxInclusive - minInclusive);
     }
