@@ -72,6 +72,14 @@ public static class Scenes
 
     static Vector3 V(float x, float y, float z) => new Vector3(x, y, z);
 
+    static GameObject Prefab(string name, string tag, int layer)
+    {
+        GameObject g = Engine.Prefab(name);
+        g.tag = tag;
+        g.layer = layer;
+        return g;
+    }
+
     // Prefabs: kept outside the scenes and copied by Instantiate
     static void MakePrefabs()
     {
@@ -79,9 +87,7 @@ public static class Scenes
         for (int i = 0; i < 3; i++) Obj("Puff", V(i * 0.2f - 0.2f, 0.3f, 0), effect);
         Add<Effects>(effect, e => e.breakTimer = 0.3f);
 
-        fruit = Engine.Prefab("Fruit");
-        fruit.tag = "PowerBall";
-        fruit.layer = ItemLayer;
+        fruit = Prefab("Fruit", "PowerBall", ItemLayer);
         fruit.transform.localScale = Vector3.one * 0.01f;
         Body(fruit, 0.6f, rigid: false);
         Add<PowerBall>(fruit);
@@ -111,8 +117,7 @@ public static class Scenes
 
     static GameObject Shot(string name)
     {
-        GameObject g = Engine.Prefab(name);
-        g.layer = BulletLayer;
+        GameObject g = Prefab(name, "Untagged", BulletLayer);
         Body(g, 0.2f, trigger: true);
         Add<Bullet>(g);
         return g;
@@ -120,10 +125,7 @@ public static class Scenes
 
     static GameObject Animal(string name, GameManager.agentType type, int owner, int hitPoint, int giveDamage, float speed, float radius)
     {
-        GameObject g = Engine.Prefab(name);
-        g.tag = "Agent";
-        g.layer = AnimalLayer;
-        Obj("RayOrigin", V(0, 0.5f, 0), g);
+        GameObject g = Prefab(name, "Agent", AnimalLayer);
         Body(g, radius);
         Add<NavMeshAgent>(g);
         Add<Agent>(g, a =>
@@ -137,16 +139,13 @@ public static class Scenes
             a.SetTMax = 1;
             a.rigidityTimeMax = a.rigidityTimer = 0.5f;
             a.myEffect = effect;
-            a.searchMask = 1 << AnimalLayer | 1 << CannonLayer;
         });
         return g;
     }
 
     static GameObject ChickenCannon(int owner)
     {
-        GameObject g = Engine.Prefab("Chicken Cannon");
-        g.tag = "Cannon";
-        g.layer = CannonLayer;
+        GameObject g = Prefab("Chicken Cannon", "Cannon", CannonLayer);
         Obj("Muzzle", V(0, 0, 0.7f), g);
         Body(g, 0.6f);
         Add<Cannon>(g, c =>
@@ -235,8 +234,6 @@ public static class Scenes
 
         GameObject rotor = Obj("Rotor", V(-3.5f, 0, -0.5f), layer: BlockLayer);
         Body(rotor, 0.5f, rigid: false);
-        Add<NavMeshObstacle>(rotor);
-        Add<Renderer>(rotor);
         Add<Obstacles>(rotor, o => { o.myType = GameManager.obstacleType.rotor; o.rotationSpeed = 90; });
         GameObject bounceWall = Obj("BounceWall", V(2.5f, 0, -2.5f), layer: BlockLayer);
         Shown(bounceWall, "Jelly", Vector3.zero, "_JigglyTime", 0);
@@ -305,7 +302,7 @@ public static class Scenes
         }
 
         GameObject joint = Obj("CameraJoint", V(0.5f, 0, -2.5f));
-        Add<CameraScroll>(joint, c => { c.canScroll = true; c.moveSpeed = 1; });
+        Add<CameraScroll>(joint, c => c.canScroll = true);
         GameObject camera = Obj("Main Camera", V(0, 8, -5), joint);
         Text(camera, "TimeText", "", V(-0.5f, 0.4f, 1));
         Shown(camera, "PlayerPieGraph", V(-0.6f, -0.4f, 1), "_Threshold", 1);

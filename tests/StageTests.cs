@@ -62,8 +62,11 @@ public class StageTests : Play
         Course(2);
         Treasure treasure = Get<Treasure>("Treasure");
         Spawn(Dog.mouse, -0.5f, -4.5f);
+        GameObject enemyMouse = Spawn(Dog.mouse, -0.5f, -4.5f);
+        enemyMouse.GetComponent<Agent>().OwnerNumber = 2;
         Frames(3);
         Assert.Equal(10, treasure.hitPoint);
+        Object.Destroy(enemyMouse);
 
         Spawn(EnemyDog, 1.5f, -4.5f);
         Frames(60);
