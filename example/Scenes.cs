@@ -65,8 +65,8 @@ public static class Scenes
     static GameObject Shown(GameObject parent, string name, Vector3 position, string property = null, float value = 0)
     {
         GameObject g = Obj(name, position, parent);
-        Renderer r = Add<Renderer>(g, r => r.material.name = name);
-        if (property != null) r.material.SetFloat(property, value);
+        Renderer renderer = Add<Renderer>(g, r => r.material.name = name);
+        if (property != null) renderer.material.SetFloat(property, value);
         return g;
     }
 
@@ -105,7 +105,7 @@ public static class Scenes
             chicken[owner] = ChickenCannon(owner);
         }
 
-        string[] modelNames = { "Mouse Model", "Chicken Model", "Elephant Model", "Dog Model", "Chicken Model 2P", "Elephant Model 2P" };
+        string[] modelNames = { "Mouse Model", "Chicken Model", "Elephant Model", "Mouse Model 2P", "Chicken Model 2P", "Elephant Model 2P" };
         models = new GameObject[modelNames.Length];
         for (int i = 0; i < models.Length; i++)
         {

@@ -98,7 +98,7 @@ public class StageTests : Play
         Boss.hitPoint = 0;
         Frames(2);
         Assert.Equal(1, Count("Mouse Model(Clone)"));
-        Assert.Equal(0, Count("Dog Model(Clone)"));
+        Assert.Equal(0, Count("Mouse Model 2P(Clone)"));
         Assert.Equal(breakPoint.x, Engine.Lookup("Mouse Model(Clone)").transform.position.x);
     }
 

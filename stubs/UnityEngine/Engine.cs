@@ -22,7 +22,7 @@ namespace UnityEngine
         static float clock;
         static int sceneCount;
 
-        public const float Gravity = 9.81f;
+        const float Gravity = 9.81f;
 
         public static void RegisterScene(string name, Action build) => builders[name] = build;
 
