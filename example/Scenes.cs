@@ -9,6 +9,11 @@ public static class Scenes
     // Layers
     public const int AnimalLayer = 8, CannonLayer = 9, PlayerLayer = 10, EnemyLayer = 11, BlockLayer = 12, ItemLayer = 13, BulletLayer = 14;
     public const int StageWidth = 10, StageHight = 10;
+    // The drag of the animals, the players and the boss: a body that nothing pushes any more slides on
+    // for a sixth of its speed (half a unit from a mouse's 3) and comes to rest
+    const float Drag = 6;
+    // A result model's hop (an impulse of 5, every 0.3 s at the soonest) lands before the next
+    const float ModelMass = 4;
 
     public static readonly string[] StageNames = { "Title", "Stage 1", "Stage 2", "Stage 3", "Stage 4", "Stage 5", "Stage 6", "Stage 7", "Stage 8", "Stage 9" };
     public static readonly string[] BattleStageNames = { "Title", "Battle 1", "Battle 2", "Battle 3" };
@@ -53,10 +58,10 @@ public static class Scenes
         return component;
     }
 
-    static void Body(GameObject g, float radius, bool trigger = false, bool rigid = true)
+    static Rigidbody Body(GameObject g, float radius, bool trigger = false, bool rigid = true, float drag = 0)
     {
         Add<Collider>(g, c => { c.radius = radius; c.isTrigger = trigger; });
-        if (rigid) Add<Rigidbody>(g);
+        return rigid ? Add<Rigidbody>(g, r => r.drag = drag) : null;
     }
 
     static TextMesh Text(GameObject parent, string name, string text, Vector3 position) =>
@@ -97,11 +102,12 @@ public static class Scenes
         collapsedSugar = Engine.Prefab("Collapsed Sugar");
         spilledSugar = Engine.Prefab("Spilled Sugar");
 
-        dog = Animal("Small Dog", GameManager.agentType.SmallDog, 2, 1, 1, 1.5f, 0.6f);
+        // An animal accelerates at Speed, so it runs at Speed / Drag
+        dog = Animal("Small Dog", GameManager.agentType.SmallDog, 2, 1, 1, 9, 0.6f);
         for (int owner = 1; owner <= 2; owner++)
         {
-            mouse[owner] = Animal("Mouse", GameManager.agentType.Mouse, owner, 1, 2, 3, 0.6f);
-            elephant[owner] = Animal("Elephant", GameManager.agentType.Elephant, owner, 10, 5, 1.5f, 1.2f);
+            mouse[owner] = Animal("Mouse", GameManager.agentType.Mouse, owner, 1, 2, 18, 0.6f);
+            elephant[owner] = Animal("Elephant", GameManager.agentType.Elephant, owner, 10, 5, 9, 1.2f);
             chicken[owner] = ChickenCannon(owner);
         }
 
@@ -110,7 +116,7 @@ public static class Scenes
         for (int i = 0; i < models.Length; i++)
         {
             models[i] = Engine.Prefab(modelNames[i]);
-            Add<Rigidbody>(models[i]);
+            Add<Rigidbody>(models[i], r => r.mass = ModelMass);
             Add<ResultModel>(models[i], m => m.JumpTimer = 0.5f);
         }
     }
@@ -126,7 +132,7 @@ public static class Scenes
     static GameObject Animal(string name, GameManager.agentType type, int owner, int hitPoint, int giveDamage, float speed, float radius)
     {
         GameObject g = Prefab(name, "Agent", AnimalLayer);
-        Body(g, radius);
+        Body(g, radius, drag: Drag);
         Add<NavMeshAgent>(g);
         Add<Agent>(g, a =>
         {
@@ -326,7 +332,8 @@ public static class Scenes
         g.transform.rotation = Quaternion.Euler(0, yaw, 0);
         Obj("Star", V(0, 1, 0), g).SetActive(false);
         Shown(Obj("Dog", Vector3.zero, g), "Scarf", V(0, 0.5f, 0), "_JigglyTime", 0);
-        Body(g, 0.6f);
+        // Light, so that the force of 10 that Player pushes with reaches speedMax against the drag
+        Body(g, 0.6f, drag: Drag).mass = 0.25f;
         Add<AudioSource>(g);
         Add<Player>(g, p =>
         {
@@ -348,7 +355,7 @@ public static class Scenes
     {
         GameObject g = Obj(name, position, tag: "Enemy", layer: EnemyLayer);
         g.transform.rotation = Quaternion.Euler(0, 180, 0);
-        Body(g, 0.8f);
+        Body(g, 0.8f, drag: Drag);
         Add<Enemy>(g, e =>
         {
             e.spawnList = new[] { new Enemy.pairI3 { time = 3, type = 0, num = 1 }, new Enemy.pairI3 { time = 5, type = 0, num = 2 } };
@@ -382,7 +389,7 @@ public static class Scenes
             for (int i = 0; i <= r; i++)
             {
                 GameObject model = Obj("Animal", V(i - r * 0.5f, 0, 0), animalSets[r]);
-                Add<Rigidbody>(model);
+                Add<Rigidbody>(model, b => b.mass = ModelMass);
                 Add<ResultModel>(model);
             }
             animalSets[r].SetActive(false);
@@ -395,7 +402,7 @@ public static class Scenes
         for (int i = 0; i < 2; i++)
         {
             GameObject model = Obj("Result Model " + (i + 1), V(i * 2 - 1, 0, 1));
-            Add<Rigidbody>(model);
+            Add<Rigidbody>(model, b => b.mass = ModelMass);
             Add<ResultModel>(model, m => m.JumpTimer = 0.3f * i);
         }
     }

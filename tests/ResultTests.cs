@@ -41,12 +41,16 @@ public class ResultTests : Play
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
     }
 
+    // It rises a little and lands again, before its next hop could stack on this one
     static bool ResultModelHops(Transform model)
     {
+        bool rose = false;
         for (int i = 0; i < 90; i++)
         {
             Frames(1);
-            if (model.position.y > 0) return true;
+            if (model.position.y > 0.5f) return false;
+            if (model.position.y > 0) rose = true;
+            else if (rose) return true;
         }
         return false;
     }

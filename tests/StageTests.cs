@@ -81,6 +81,22 @@ public class StageTests : Play
     }
 
     [Fact]
+    public void AfterTheClearBodiesComeToRestAndSpareTheTreasure()
+    {
+        Course(2);
+        Get<Treasure>("Treasure").hitPoint = 1;
+        Transform enemyDog = Spawn(EnemyDog, 3.5f, -4.5f, 270).transform;
+        Frames(40);
+        Boss.hitPoint = 0;
+        Frames(60);
+        Vector3 stood = enemyDog.position;
+        Frames(60);
+        Assert.True((enemyDog.position - stood).magnitude < 0.01f);
+        Assert.NotNull(Engine.Lookup("Treasure"));
+        Assert.Equal(1, Controller.ResultNum);
+    }
+
+    [Fact]
     public void HudCountsTimeFollowsEnergyAndHpAndPlacesResultModels()
     {
         Course(2);

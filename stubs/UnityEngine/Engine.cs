@@ -196,14 +196,15 @@ namespace UnityEngine
                 }
         }
 
-        // Rigidbodies move by their velocity, fall and stop on the ground at y = 0; colliders that start
-        // to overlap, one of them with a rigidbody, are told so.
+        // Rigidbodies move by their velocity, which their drag slows, fall and stop on the ground at y = 0;
+        // colliders that start to overlap, one of them with a rigidbody, are told so.
         static void Step(float deltaTime)
         {
             foreach (Rigidbody body in Objects(true).Where(g => g.awake).SelectMany(g => g.components.OfType<Rigidbody>()))
             {
                 Vector3 p = body.transform.position;
                 if (p.y > 0 || body.velocity.y > 0) body.velocity.y -= Gravity * deltaTime;
+                body.velocity *= Math.Max(0, 1 - body.drag * deltaTime);
                 p += body.velocity * deltaTime;
                 if (p.y < 0)
                 {

@@ -11,6 +11,7 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public float mass = 1;
+        public float drag;
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
