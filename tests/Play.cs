@@ -10,7 +10,12 @@ public abstract class Play
 {
     public const string A = "joystick 1 button 0", B = "joystick 1 button 1", X = "joystick 1 button 2", Y = "joystick 1 button 3";
 
-    static Play() => Scenes.Register();
+    // The preferences that the scenes save go to a folder of the tests', not the player's own (PlayerPrefs)
+    static Play()
+    {
+        System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "DogVsBoss tests"));
+        Scenes.Register();
+    }
 
     protected Play() => Engine.Start("Title");
 

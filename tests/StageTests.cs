@@ -1,3 +1,6 @@
+using System.Diagnostics;
+using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -156,6 +159,32 @@ public class StageTests : Play
         Press(A);
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
         Assert.Equal(0.5f, PlayerPrefs.GetFloat("BestTime2"));
+    }
+
+    [Fact]
+    public void BestTimeIsSavedForTheNextRunOfTheGame()
+    {
+        string dataFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        string first = Regex.Match(RunTheGame(dataFolder, 0), @"text ""([0-9.]+) sec\\nBest time !!""").Groups[1].Value;
+        Assert.NotEqual("", first);
+        Assert.Contains(@"\nBest " + first + @" sec"" color RGBA(1.00, 1.00, 1.00, 1.00)", RunTheGame(dataFolder, 300));
+        Directory.Delete(dataFolder, true);
+    }
+
+    // One run of the example host with its local application data in dataFolder: course 2 after a wait,
+    // mice until the boss falls, the result, then A back to the title
+    static string RunTheGame(string dataFolder, int wait)
+    {
+        var start = new ProcessStartInfo("dotnet", typeof(Program).Assembly.Location) { RedirectStandardInput = true, RedirectStandardOutput = true };
+        start.Environment["XDG_DATA_HOME"] = dataFolder;
+        using Process game = Process.Start(start);
+        game.StandardInput.Write("joystick 1 button 1\n\njoystick 1 button 0\n\njoystick 1 button 2\n" + wait + "\n");
+        for (int i = 0; i < 14; i++) game.StandardInput.Write("59\njoystick 1 button 1\n");
+        game.StandardInput.Write("200\nshow CameraJoint/Main Camera/Result/TimeText\njoystick 1 button 0\n\n");
+        game.StandardInput.Close();
+        string output = game.StandardOutput.ReadToEnd();
+        game.WaitForExit();
+        return output;
     }
 
     [Fact]

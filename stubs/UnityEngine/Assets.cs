@@ -1,6 +1,10 @@
 // Stand-in for the Unity engine (not Unity's code): input, time, text, materials, sound and saved
 // preferences, as the game's scripts call them. Nothing is drawn and no sound is played.
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -60,13 +64,32 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
     }
 
-    // Kept in memory for as long as the program runs.
+    // Kept in memory; Save writes them to a file in the user's local application data folder, which the
+    // first call of the next run reads back.
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, float> values = new Dictionary<string, float>();
-        public static bool HasKey(string key) => values.ContainsKey(key);
-        public static float GetFloat(string key) => values.TryGetValue(key, out float value) ? value : 0;
-        public static void SetFloat(string key, float value) => values[key] = value;
-        public static void Save() { }
+        static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "DogVsBoss", "PlayerPrefs.txt");
+        static Dictionary<string, float> values;
+
+        static Dictionary<string, float> Values => values ??= Load();
+
+        static Dictionary<string, float> Load()
+        {
+            var loaded = new Dictionary<string, float>();
+            if (File.Exists(FilePath))
+                foreach (string[] pair in File.ReadAllLines(FilePath).Select(line => line.Split('\t')))
+                    loaded[pair[0]] = float.Parse(pair[1], CultureInfo.InvariantCulture);
+            return loaded;
+        }
+
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+        public static float GetFloat(string key) => Values.TryGetValue(key, out float value) ? value : 0;
+        public static void SetFloat(string key, float value) => Values[key] = value;
+
+        public static void Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            File.WriteAllLines(FilePath, Values.Select(pair => pair.Key + "\t" + pair.Value.ToString(CultureInfo.InvariantCulture)));
+        }
     }
 }
