@@ -2,7 +2,7 @@
 // loads "Title" and runs frames from typed input, a line a frame (see README):
 //   KEYS       one frame with these held, separated by ',' (axes as NAME=value); an empty line is idle
 //   N KEYS     N frames holding the same
-//   show PATH  an object's position, scale, state, text and material
+//   show PATH  an object's position, rotation, scale, state, text and material
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -82,7 +82,9 @@ public static class Program
             Console.WriteLine(path + ": not found");
             return;
         }
-        Console.WriteLine(PathOf(g) + ": position " + g.transform.position + " scale " + g.transform.localScale + (g.activeSelf ? " active" : " inactive"));
+        Vector3 euler = g.transform.eulerAngles;
+        Console.WriteLine(PathOf(g) + ": position " + g.transform.position + FormattableString.Invariant($" rotation ({euler.x:0.0}, {euler.y:0.0}, {euler.z:0.0})")
+            + " scale " + g.transform.localScale + (g.activeSelf ? " active" : " inactive"));
         TextMesh text = g.GetComponent<TextMesh>();
         if (text != null) Console.WriteLine("  text " + Quote(text.text) + " color " + text.color);
         Material material = g.GetComponent<Renderer>()?.material ?? g.GetComponent<Projector>()?.material;

@@ -1,3 +1,6 @@
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -137,6 +140,16 @@ public class AnimalTests : Play
         Assert.Null(Engine.Lookup("BreakableBox"));
         Assert.Equal(1, Count("Collapsed Sugar(Clone)"));
         Assert.Equal(1, Count("Spilled Sugar(Clone)"));
+    }
+
+    [Fact]
+    public void ShowPrintsTheRotorsTurning()
+    {
+        string output = RunTheGame("joystick 1 button 1\n\njoystick 1 button 0\n\njoystick 1 button 2\n2\nshow Rotor\n30\nshow Rotor\n");
+        float[] yaws = Regex.Matches(output, @"Rotor: position \(.*?\) rotation \(0\.0, ([0-9.]+), 0\.0\) scale")
+            .Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
+        Assert.Equal(2, yaws.Length);
+        Assert.Equal(yaws[0] + 45, yaws[1], 1);
     }
 
     [Fact]

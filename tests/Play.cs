@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -30,6 +31,20 @@ public abstract class Play
     {
         Frames(1, key);
         Frames(1);
+    }
+
+    // One run of the example host (the start) in a process of its own, typed this input, with its local
+    // application data in dataFolder (the tests' own where none is named); what it prints
+    protected static string RunTheGame(string input, string dataFolder = null)
+    {
+        var start = new ProcessStartInfo("dotnet", typeof(Program).Assembly.Location) { RedirectStandardInput = true, RedirectStandardOutput = true };
+        if (dataFolder != null) start.Environment["XDG_DATA_HOME"] = dataFolder;
+        using Process game = Process.Start(start);
+        game.StandardInput.Write(input);
+        game.StandardInput.Close();
+        string output = game.StandardOutput.ReadToEnd();
+        game.WaitForExit();
+        return output;
     }
 
     protected static T Get<T>(string path) where T : class => Engine.Lookup(path)?.GetComponent<T>();

@@ -1,5 +1,5 @@
-using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -165,27 +165,16 @@ public class StageTests : Play
     public void BestTimeIsSavedForTheNextRunOfTheGame()
     {
         string dataFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        string first = Regex.Match(RunTheGame(dataFolder, 0), @"text ""([0-9.]+) sec\\nBest time !!""").Groups[1].Value;
+        string first = Regex.Match(RunTheGame(ClearCourse2(0), dataFolder), @"text ""([0-9.]+) sec\\nBest time !!""").Groups[1].Value;
         Assert.NotEqual("", first);
-        Assert.Contains(@"\nBest " + first + @" sec"" color RGBA(1.00, 1.00, 1.00, 1.00)", RunTheGame(dataFolder, 300));
+        Assert.Contains(@"\nBest " + first + @" sec"" color RGBA(1.00, 1.00, 1.00, 1.00)", RunTheGame(ClearCourse2(300), dataFolder));
         Directory.Delete(dataFolder, true);
     }
 
-    // One run of the example host with its local application data in dataFolder: course 2 after a wait,
-    // mice until the boss falls, the result, then A back to the title
-    static string RunTheGame(string dataFolder, int wait)
-    {
-        var start = new ProcessStartInfo("dotnet", typeof(Program).Assembly.Location) { RedirectStandardInput = true, RedirectStandardOutput = true };
-        start.Environment["XDG_DATA_HOME"] = dataFolder;
-        using Process game = Process.Start(start);
-        game.StandardInput.Write("joystick 1 button 1\n\njoystick 1 button 0\n\njoystick 1 button 2\n" + wait + "\n");
-        for (int i = 0; i < 14; i++) game.StandardInput.Write("59\njoystick 1 button 1\n");
-        game.StandardInput.Write("200\nshow CameraJoint/Main Camera/Result/TimeText\njoystick 1 button 0\n\n");
-        game.StandardInput.Close();
-        string output = game.StandardOutput.ReadToEnd();
-        game.WaitForExit();
-        return output;
-    }
+    // Course 2 after a wait, mice until the boss falls, the result shown, then A back to the title
+    static string ClearCourse2(int wait) =>
+        "joystick 1 button 1\n\njoystick 1 button 0\n\njoystick 1 button 2\n" + wait + "\n"
+        + string.Concat(Enumerable.Repeat("59\njoystick 1 button 1\n", 14)) + "200\nshow CameraJoint/Main Camera/Result/TimeText\njoystick 1 button 0\n\n";
 
     [Fact]
     public void GameOverShowsNoRecordAndYGoesToTheResultScene()
