@@ -316,7 +316,7 @@ public static class Scenes
         Shown(camera, "PresentPieGraph", V(0, -0.4f, 1), "_Threshold", 0);
         Obj("DashGauge", V(-0.7f, -0.2f, 1), camera);
         Obj("DashGauge 2P", V(0.7f, -0.2f, 1), camera);
-        for (int i = 0; i < (battle ? 2 : 1); i++) Obj("Damage", Vector3.zero, camera).transform.localScale = Vector3.one * 0.22f;
+        Obj("Damage", Vector3.zero, camera).transform.localScale = Vector3.one * 0.22f;
         GameObject result = Obj("Result", V(0, 0, 1), camera);
         Text(result, "ButtonText", "", V(0, -0.2f, 0));
         Text(result, "TimeText", "", V(0, 0, 0));

@@ -74,6 +74,18 @@ public class PlayerTests : Play
 
         Frames((int)(staff.SpawnTimer * 60) + 3);
         Assert.Equal(2, Engine.Objects().Count(g => g.name == "Fruit(Clone)" && g.transform.localScale.x < 0.5f));
+
+        // A field of 2 × 2 tiles shifted by its offsets, with room for 3 fruit a round: fruit falls on its
+        // tiles, and a round that can't find room frees the tiles it chose
+        SetupStaff shifted = new GameObject("Shifted").AddComponent<SetupStaff>();
+        shifted.SpawnObject = staff.SpawnObject;
+        shifted.SearchMask = staff.SearchMask;
+        shifted.StageWidth = shifted.StageHight = 2;
+        shifted.OffsetX = shifted.OffsetZ = 1;
+        shifted.ItemSpawnNum = 3;
+        Frames(10);
+        Assert.Equal(new[] { new Vector3(-2, 0, -2), new Vector3(-2, 0, -1), new Vector3(-1, 0, -2), new Vector3(-1, 0, -1) }, shifted.SpawnablePostions);
+        Assert.Equal(1, shifted.IsSpawnable.Count(free => free));
     }
 
     [Fact]

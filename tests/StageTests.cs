@@ -180,6 +180,7 @@ public class StageTests : Play
     public void GameOverShowsNoRecordAndYGoesToTheResultScene()
     {
         Course(2);
+        PlayerPrefs.SetFloat("BestTime2", 9999);
         Get<Treasure>("Treasure").hitPoint = 0;
         Frames(62);
         Assert.Equal("Game over", ResultLine("ResultText").text);
@@ -187,6 +188,8 @@ public class StageTests : Play
         Press(Y);
         Assert.Equal("ResultScene", SceneManager.GetActiveScene().name);
         Assert.Equal(0, ResultManager.stageTimeBonus[1]);
+        Assert.Equal(0, ResultManager.stageClearBonus[1]);
+        Assert.Equal(9999, PlayerPrefs.GetFloat("BestTime2"));
     }
 
     [Fact]

@@ -78,7 +78,7 @@ public class Player : MonoBehaviour {
         Star = transform.Find("Star").gameObject;
         cs_SceneController = GameObject.Find("SceneController").GetComponent<SceneController>();
         cs_SetupStaff = GameObject.Find("GameManager").GetComponent<SetupStaff> ();
-        damageEffect = GameObject.Find("CameraJoint/Main Camera/Damage");
+        damageEffect = GameObject.Find("CameraJoint/Main Camera").transform.Find("Damage").gameObject;
         damageEffect.SetActive(false);
 
         dashGauge = GameObject.Find(playerNumber == 1 ? "CameraJoint/Main Camera/DashGauge" : "CameraJoint/Main Camera/DashGauge 2P");

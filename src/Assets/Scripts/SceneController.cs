@@ -315,12 +315,8 @@ public class SceneController : MonoBehaviour
 
                         if(Input.GetKeyDown(PadY) || Input.GetKeyDown(KeyCode.Y))
                         {
-                            ResultManager.stageClearBonus[stageNum - 1] = clearBonusMoney[stageNum];
                             ShowResult = false;
                             AuSource.PlayOneShot(au_Decision);
-                            float bestTime = PlayerPrefs.HasKey("BestTime" + stageNum) ?
-                                            PlayerPrefs.GetFloat("BestTime" + stageNum) : 9999999f;
-                            PlayerPrefs.SetFloat("BestTime" + stageNum, Mathf.Min(bestTime, PlayTime));
                             AuSource.PlayOneShot(au_Decision);
                             ResultTimer = 0;
                             ResultNum = 0;

@@ -62,8 +62,8 @@ public class SetupStaff : MonoBehaviour
             {
                 if (bools[i, j] == true)
                 {
-                    SpawnablePostions[count].x = i - StageWidth / 2 + OffsetX;
-                    SpawnablePostions[count].z = j - StageHight / 2 + OffsetZ;
+                    SpawnablePostions[count].x = i - StageWidth / 2 - OffsetX;
+                    SpawnablePostions[count].z = j - StageHight / 2 - OffsetZ;
                     count++;
                 }
             }
@@ -107,6 +107,10 @@ public class SetupStaff : MonoBehaviour
                 RandNum = Random.Range(0, IsSpawnable.Length);
                 if(count > StageHight * StageWidth)
                 {
+                    for (int k = 0; k < i; k++)
+                    {
+                        IsSpawnable[SpawnAddress[k]] = true;
+                    }
                     return;
                 }
             } while (!IsSpawnable[RandNum]);
