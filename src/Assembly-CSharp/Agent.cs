@@ -214,7 +214,7 @@ public class Agent : MonoBehaviour
     //寄り道のないスムーズなナビメッシュ移動
     private void MeshMove(Vector3[] route,ref int destPoint)
     {
-        if (1+0 > (transform.position - route[destPoint]).magnitude && destPoint < route.Length - 1)
+        if (1 > (transform.position - route[destPoint]).magnitude && destPoint < route.Length - 1)
         {
             destPoint++;
         }
@@ -254,12 +254,12 @@ public class Agent : MonoBehaviour
         for (int i = 0; i < searchCol.Length; i++)
         {
             int layerIndex = searchCol[i].gameObject.layer;
-            float Distance = (transform.position - searchCol[i].transform.position).magnitude;
+            float hitDistance = (transform.position - searchCol[i].transform.position).magnitude;
             if (layerIndex == 8 || layerIndex == 9)
             {
-                if (Distance < distance)
+                if (hitDistance < distance)
                 {
-                    distance = Distance;
+                    distance = hitDistance;
                     column = i;
                 }
             }

@@ -114,8 +114,8 @@ public class Bullet : MonoBehaviour
                         Break = true;
 
                         cannon.hitPoint --;
-                        GameObject tower = Instantiate(cannon.ob_Effects,targetElement.transform.position,Quaternion.identity);
-                        Destroy(tower,1);
+                        GameObject effect = Instantiate(cannon.ob_Effects,targetElement.transform.position,Quaternion.identity);
+                        Destroy(effect,1);
                     }
                     break;
                 case "Wall":

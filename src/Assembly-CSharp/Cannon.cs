@@ -103,7 +103,7 @@ public class Cannon : MonoBehaviour
                 {
                     Collider[] searchCol = Physics.OverlapSphere(transform.position, ShootRange, searchMask);
 				    float     distance = Mathf.Pow(ShootRange,2);	//距離は二乗になっているので、判定もそれに合わせる
-				    int      atranaum = 0;
+				    int      targetCount = 0;
 				    int        column = 0;
                     for (int i = 0; i < searchCol.Length; i++)
 					{
@@ -131,7 +131,7 @@ public class Cannon : MonoBehaviour
 									    {
 										    distance = (hitPosition - thisPosition).sqrMagnitude;
 										    column = i;
-										    atranaum++;
+										    targetCount++;
 									    }
 									    break;
 								    case "Cannon":
@@ -140,7 +140,7 @@ public class Cannon : MonoBehaviour
 									    {
 										    distance = (hitPosition - thisPosition).sqrMagnitude;
 										    column = i;
-										    atranaum++;
+										    targetCount++;
 									    }
 									    break;
 								    case "Player":
@@ -149,7 +149,7 @@ public class Cannon : MonoBehaviour
 									    {
 										    distance = (hitPosition - thisPosition).sqrMagnitude;
 										    column = i;
-										    atranaum++;
+										    targetCount++;
 									    }
 									    break;
 								    case "Enemy":
@@ -158,14 +158,14 @@ public class Cannon : MonoBehaviour
 									    {
 										    distance = (hitPosition - thisPosition).sqrMagnitude;
 										    column = i;
-										    atranaum++;
+										    targetCount++;
 									    }
 									    break;
 							    }
                             }
 						}
 					}
-                    if (atranaum > 0)
+                    if (targetCount > 0)
 					{
 						Target = searchCol[column].transform;
 						if (searchCol[column].CompareTag("Agent"))

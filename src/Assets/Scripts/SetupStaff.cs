@@ -26,7 +26,7 @@ public class SetupStaff : MonoBehaviour
         cs_SceneController = GameObject.Find("SceneController").GetComponent<SceneController>();
 
         // 座標取得
-        bool[,] bools = new bool[StageWidth, StageHight];
+        bool[,] freeTiles = new bool[StageWidth, StageHight];
         int count = 0;
         // ステージ横search回数
         for (int i = 0; i < StageWidth; i++)
@@ -48,7 +48,7 @@ public class SetupStaff : MonoBehaviour
                     else if(k == objList.Length - 1 && objList[k].CompareTag("Floor"))
                     {
                         count++;
-                        bools[i, j] = true;
+                        freeTiles[i, j] = true;
                     }
                 }
             }
@@ -60,7 +60,7 @@ public class SetupStaff : MonoBehaviour
         {
             for (int j = 0; j < StageHight; j++)
             {
-                if (bools[i, j] == true)
+                if (freeTiles[i, j])
                 {
                     SpawnablePostions[count].x = i - StageWidth / 2 - OffsetX;
                     SpawnablePostions[count].z = j - StageHight / 2 - OffsetZ;

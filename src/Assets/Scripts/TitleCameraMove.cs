@@ -29,7 +29,7 @@ public class TitleCameraMove : MonoBehaviour
         if(nextPosition.z > MoveEndZ)
         {
             transform.position = StartPosition;
-            nextPosition.z = 0 - 60;
+            nextPosition.z = -60;
             MaskDisplayed = false;
             TitleDisplayed = false;
             TitleDisolve.SetFloat("_Threshold", 1);

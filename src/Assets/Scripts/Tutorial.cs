@@ -62,7 +62,7 @@ public class Tutorial : MonoBehaviour
             }
             break;
             case 4:
-            if(Input.GetKeyUp("joystick 1 button 0"))
+            if(Input.GetKeyUp(SceneController.PadA))
             {
                 messageText.text = Messages[navigationStep + 1];
                 navigationStep++;
@@ -77,7 +77,7 @@ public class Tutorial : MonoBehaviour
             }
             break;
             case 6:
-            if(Input.GetKeyUp("joystick 1 button 2"))
+            if(Input.GetKeyUp(SceneController.PadX))
             {
                 messageText.text = Messages[navigationStep + 1];
                 navigationStep++;

@@ -43,14 +43,14 @@ public class ResultText : MonoBehaviour
     {
         totalDisplayTimer -= Time.deltaTime;
         if(totalDisplayTimer < 1.5f && totalDisplayTimer >= 1.0f) {
-            int roled = Random.Range(0,100000);
-            totalResult.text = roled.ToString("D5");
+            int rolled = Random.Range(0,100000);
+            totalResult.text = rolled.ToString("D5");
         } else if(totalDisplayTimer < 1.0f) {
             totalResult.text = totalMoney.ToString();
         }
 
         //画面が止まったらここを実行
-        if (!displaied && Input.GetKeyDown("joystick 1 button 1"))
+        if (!displaied && Input.GetKeyDown(SceneController.PadB))
         {
             if (totalMoney >= 2000)
             {
@@ -72,7 +72,7 @@ public class ResultText : MonoBehaviour
         else if (displaied)
         {
             ResultBoard.transform.Translate(0, 0, 1f * Time.deltaTime);
-            if (Input.GetKeyDown("joystick 1 button 1")) SceneManager.LoadScene("Title");
+            if (Input.GetKeyDown(SceneController.PadB)) SceneManager.LoadScene("Title");
         }
 
     }
