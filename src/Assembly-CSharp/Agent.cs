@@ -116,18 +116,13 @@ public class Agent : MonoBehaviour
             if (myType == GameManager.agentType.Elephant)
             {
                 myRigid.mass = hitPoint*0.1f;
-                float local;
-                float hp = hitPoint;
-                local = 0.5f + hp * 0.0075f;
-                if (local > 1.25f)
+                float targetScale = 0.5f + hitPoint * 0.0075f;
+                if (targetScale > 1.25f)
                 {
-                    local = 1.25f;
+                    targetScale = 1.25f;
                 }
 
-                Vector3 scaleUP;
-                scaleUP = transform.localScale;
-                scaleUP = Vector3.MoveTowards(transform.localScale, Vector3.one * local, 3 * Time.deltaTime);
-                transform.localScale = scaleUP;
+                transform.localScale = Vector3.MoveTowards(transform.localScale, Vector3.one * targetScale, 3 * Time.deltaTime);
             }
             
 
@@ -291,7 +286,7 @@ public class Agent : MonoBehaviour
                 }
                 cs_GameManager.breakInfo1P.Add(new GameManager.breakAnimalsInfo{type = type1,breakPoint = transform.position});
                 
-                GameObject effect = Instantiate(myEffect,transform.position,Quaternion.identity);
+                Instantiate(myEffect,transform.position,Quaternion.identity);
                 Destroy(this.gameObject);
                 break;
             case 2:

@@ -79,13 +79,11 @@ public class Cannon : MonoBehaviour
             {
                 if (OwnerNumber == 1)
                 {
-                    int type1 = 1;
-                    cs_GameManager.breakInfo1P.Add(new GameManager.breakAnimalsInfo{type = type1,breakPoint = transform.position});
+                    cs_GameManager.breakInfo1P.Add(new GameManager.breakAnimalsInfo{type = 1,breakPoint = transform.position});
                 }
                 else if (OwnerNumber == 2)
                 {
-                    int type2 = 1;
-                    cs_GameManager.breakInfo2P.Add(new GameManager.breakAnimalsInfo{type = type2,breakPoint = transform.position});
+                    cs_GameManager.breakInfo2P.Add(new GameManager.breakAnimalsInfo{type = 1,breakPoint = transform.position});
                 }
 
                 GameObject effect = Instantiate(ob_Effects,transform.position,Quaternion.identity);
@@ -153,7 +151,6 @@ public class Cannon : MonoBehaviour
 									    }
 									    break;
 								    case "Enemy":
-									    Enemy     enemy    = hitObj.GetComponent<Enemy>();
 									    if (2 != OwnerNumber )
 									    {
 										    distance = (hitPosition - thisPosition).sqrMagnitude;

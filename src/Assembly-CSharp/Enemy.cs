@@ -146,7 +146,7 @@ public class Enemy : MonoBehaviour
                 {
                     for (int i = 0;i < 40;i++)
                     {
-                        GameObject explosion = Instantiate(myEffect,transform.position,Quaternion.identity);
+                        Instantiate(myEffect,transform.position,Quaternion.identity);
                     }
 
                     cs_SceneController.ShowResult = true;
@@ -169,17 +169,17 @@ public class Enemy : MonoBehaviour
                 cs_SceneController.AuSource.PlayOneShot(damagedClip,0.3f);
 
                 hitPoint -= targetAgent.giveDamage;
-                GameObject tempEffect = Instantiate(myEffect,transform.position,Quaternion.identity);
-                Destroy(target.gameObject);
+                Instantiate(myEffect,transform.position,Quaternion.identity);
+                Destroy(target);
             }
         }
         else if (target.CompareTag("PowerBall"))
         {
-            GameObject tempEffect = Instantiate(fruitEffect,transform.position,Quaternion.identity);
+            Instantiate(fruitEffect,transform.position,Quaternion.identity);
 
             PowerBall pb = target.GetComponent<PowerBall>();
             cs_SetupStaff.IsSpawnable[pb.MyAddress] = true;
-            Destroy(target.gameObject);
+            Destroy(target);
         }
     }
 
@@ -223,7 +223,7 @@ public class Enemy : MonoBehaviour
             case 1:
                 for (int i = 0;i<spawnNum;i++)
                 {
-                    GameObject smallAgent = Instantiate(animalAgents[1],position,transform.rotation);
+                    Instantiate(animalAgents[1],position,transform.rotation);
                 }
                 break;
             case 2:

@@ -174,8 +174,7 @@ public class Player : MonoBehaviour {
                 } else {
                     Instantiate(fruitEffect, transform.position, Quaternion.identity);
                 }
-                PowerBall tmp;
-                tmp = other.GetComponent<PowerBall>();
+                PowerBall tmp = other.GetComponent<PowerBall>();
                 if (!tutorialMode)  cs_SetupStaff.IsSpawnable[tmp.MyAddress] = true;
                 Destroy(other);
             }

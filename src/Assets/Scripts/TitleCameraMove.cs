@@ -21,8 +21,7 @@ public class TitleCameraMove : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 nextPosition;
-        nextPosition = transform.position;
+        Vector3 nextPosition = transform.position;
         nextPosition.z += Speed * Time.deltaTime;
         transform.position = nextPosition;
 
@@ -35,15 +34,11 @@ public class TitleCameraMove : MonoBehaviour
             TitleDisolve.SetFloat("_Threshold", 1);
 
             Color TmpColor = StartText.color;
-            float NextAlpha = StartText.color.a;
-            NextAlpha = 0;
-            TmpColor.a = NextAlpha;
+            TmpColor.a = 0;
             StartText.color = TmpColor;
 
             TmpColor = WhiteMask.color;
-            NextAlpha = WhiteMask.color.a;
-            NextAlpha = 0;
-            TmpColor.a = NextAlpha;
+            TmpColor.a = 0;
             WhiteMask.color = TmpColor;
             WhiteMaskObj.SetActive(false);
             DisolveText.SetActive(false);
@@ -52,8 +47,7 @@ public class TitleCameraMove : MonoBehaviour
         {
             WhiteMaskObj.SetActive(true);
             Color TmpColor = WhiteMask.color;
-            float NextAlpha = WhiteMask.color.a;
-            NextAlpha = Mathf.MoveTowards(NextAlpha, 1, 3 * Time.deltaTime);
+            float NextAlpha = Mathf.MoveTowards(TmpColor.a, 1, 3 * Time.deltaTime);
             TmpColor.a = NextAlpha;
             WhiteMask.color = TmpColor;
             if(NextAlpha >= 1)
@@ -70,8 +64,7 @@ public class TitleCameraMove : MonoBehaviour
             TitleDisolve.SetFloat("_Threshold", DisolveValue);
 
             Color TmpColor = StartText.color;
-            float NextAlpha = StartText.color.a;
-            NextAlpha = Mathf.MoveTowards(NextAlpha, 1, 1 * Time.deltaTime);
+            float NextAlpha = Mathf.MoveTowards(TmpColor.a, 1, 1 * Time.deltaTime);
             TmpColor.a = NextAlpha;
             StartText.color = TmpColor;
 
